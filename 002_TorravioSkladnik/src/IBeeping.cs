@@ -1,0 +1,7 @@
+namespace Torravio.Skladnik
+{
+    public interface IBeeping
+    {
+        void Beep(int number, bool warning);
+    }
+}

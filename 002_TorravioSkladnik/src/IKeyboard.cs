@@ -1,0 +1,8 @@
+namespace Torravio.Skladnik
+{
+    public interface IKeyboard
+    {
+        void Hide();
+        void Show();
+    }
+}
