@@ -47,8 +47,9 @@ namespace Alvilia.Sklad.Core
                 {
                     labelPrinterName = printerName;
                     // A bare name is expanded to an azurewebsites.net host and lowercased. A value
-                    // starting with "http" is used as given.
+                    // starting with "http" is used as given. The client is made anew for the new address.
                     baseadress = baseurl.StartsWith("http") ? baseurl : ("https://" + baseurl + ".azurewebsites.net").ToLower();
+                    http = null;
                     var httpresult = await Http.GetAsync("");
                     if (httpresult.StatusCode == System.Net.HttpStatusCode.OK)
                     {
@@ -276,8 +277,7 @@ namespace Alvilia.Sklad.Core
         }
 
         /// <summary>
-        /// Created lazily from baseadress. Once created it keeps its base address, so a later
-        /// Nastav with a different URL still uses the first client.
+        /// Created lazily from baseadress; Nastav drops it, so the next call uses the new address.
         /// </summary>
         HttpClient Http
         {
