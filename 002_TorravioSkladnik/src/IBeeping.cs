@@ -2,6 +2,6 @@ namespace Torravio.Skladnik
 {
     public interface IBeeping
     {
-        void Beep(int number, bool warning);
+        void Beep(int number = 1, bool type = false);
     }
 }

@@ -8,21 +8,6 @@ namespace Torravio.Skladnik.ViewModels
 {
     public partial class BaleniObjednavkyPAge : ContentPage
     {
-        public BaleniObjednavkyPAge()
-        {
-            InitializeComponent();
-        }
-
-        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
-        {
-            // Both checks must pass or the tap is ignored. The grid inherits the item from the
-            // template's BindingContext, so the tapped card's row reaches the command.
-            if (this.BindingContext is BaleniPageViewModel vm && ((View)sender).BindingContext is ObjednavkaRow o)
-            {
-                vm.VybratORCommand.Execute(o);
-            }
-        }
-
         private DataTemplate CreateObjednavkaTemplate()
         {
             // The factory runs once per realized item, so each card gets its own views, name scope

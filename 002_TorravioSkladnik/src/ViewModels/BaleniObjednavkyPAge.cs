@@ -5,8 +5,11 @@ using DevExpress.XamarinForms.Popup;
 using Xamarin.Forms;
 
 namespace Torravio.Skladnik.ViewModels {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class BaleniObjednavkyPAge : ContentPage {
+        DrawerView POPUP;
+        Picker mjpicker1;
+        ComboBoxEdit zdpicker, mjpicker;
+        DXCollectionView ItemsListView;
 
         /// <summary>
         /// Builds the page in code; the main form and the side drawer both bind to
@@ -291,19 +294,7 @@ namespace Torravio.Skladnik.ViewModels {
             ItemsListView.SelectionMode = SelectionMode.Single;
             ItemsListView.SetBinding(VisualElement.IsEnabledProperty, new Binding("IsBusy", converter: negation));
 
-            var itemTemplate = new DataTemplate();
-            var itemTemplateLoader = new ac();
-            itemTemplateLoader.parentValues = new object[] {
-                itemTemplate,
-                ItemsListView,
-                listGrid,
-                mainLayout,
-                POPUP,
-                this
-            };
-            itemTemplateLoader.root = this;
-            ((global::Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;
-            ItemsListView.ItemTemplate = itemTemplate;
+            ItemsListView.ItemTemplate = CreateObjednavkaTemplate();
             listGrid.Children.Add(ItemsListView);
 
             mainLayout.Children.Add(listGrid);

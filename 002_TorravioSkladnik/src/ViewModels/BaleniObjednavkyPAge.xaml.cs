@@ -1,7 +1,4 @@
-using Torravio.BaseApp.Odeslat;
-using Torravio.Skladnik.Models;
 using CommunityToolkit.Mvvm.Messaging;
-using Microsoft.AppCenter.Analytics;
 using System;
 
 using Xamarin.Essentials;
@@ -45,7 +42,7 @@ namespace Torravio.Skladnik.ViewModels
                 // editor. The SwipeView is expected two levels above the tapped Grid.
                 SwipeView swV = (grid).Parent?.Parent as SwipeView;
 
-                if (swV != null && swV.IsOpen)
+                if (swV != null && ((ISwipeViewController)swV).IsOpen)
                 {
                     swV.Close();
                     return;

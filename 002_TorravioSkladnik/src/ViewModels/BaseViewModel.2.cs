@@ -1,4 +1,3 @@
-using Torravio.Skladnik.Models;
 using Torravio.Skladnik.Services;
 using Xamarin.Forms;
 

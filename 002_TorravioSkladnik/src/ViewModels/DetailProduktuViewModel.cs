@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Torravio.Skladnik.Models;
 using Torravio.Skladnik.Services;
 using Torravio.Skladnik.Views;
 using Alvilia.Sklad.Core;
@@ -18,7 +17,7 @@ namespace Torravio.Skladnik.ViewModels
         {
             var pp = AppData.Instance.PohybProduktu;
             PohybProduktu = pp;
-            Suffix = $"/ {PohybProduktu.MnozstviPozadovano}{PohybProduktu.Produkt.Jednotka.kod}";
+            Suffix = $"/ {PohybProduktu.MnozstviPozadovano}{PohybProduktu.Produkt.Jednotka.Kod}";
             Count = (int)PohybProduktu.MnozstviHotovoCelkem;
         }
 

@@ -1,4 +1,3 @@
-using Torravio.Skladnik.Models;
 using Torravio.Skladnik.Views;
 using Alvilia.Sklad.Core;
 using System;

@@ -1,4 +1,3 @@
-using Torravio.Skladnik.Models;
 using Alvilia.Sklad.Core;
 using System;
 using System.Collections.Generic;

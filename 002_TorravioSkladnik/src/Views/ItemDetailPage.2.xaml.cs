@@ -16,20 +16,6 @@ namespace Torravio.Skladnik.Views
 
         DXCollectionView radky;
 
-        public ItemDetailPage()
-        {
-            InitializeComponent();
-
-            Shell.SetNavBarHasShadow(this, false);
-
-            BindingContext = viewModel = new ItemDetailViewModel();
-        }
-
-        void ToolbarItem_Clicked(object sender, System.EventArgs e)
-        {
-            viewModel.SubmitCommand.Execute(null);
-        }
-
         /// <summary>
         /// Throws if the key is absent from application resources or holds another type.
         /// </summary>
@@ -74,6 +60,13 @@ namespace Torravio.Skladnik.Views
             };
             radky.SetBinding(IsVisibleProperty, new Binding("IsBusy", converter: negation));
             radky.SetBinding(DXCollectionView.ItemsSourceProperty, new Binding("Item.Predpohyby"));
+            radky.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            foreach (var caption in new[] { "+", "-" })
+            {
+                var swipeItem = new DevExpress.XamarinForms.CollectionView.SwipeItem { Caption = caption };
+                swipeItem.Tap += SwipeItem_Invoked;
+                radky.EndSwipeItems.Add(swipeItem);
+            }
             root.Children.Add(radky);
 
             var popup = new DXPopup

@@ -20,7 +20,7 @@ namespace Torravio.Skladnik.Views
         public ItemDetailPage()
         {
             InitializeComponent();
-            BindingContext = new ItemDetailViewModel();
+            BindingContext = viewModel = new ItemDetailViewModel();
 
             zebra = DependencyService.Get<IBarcodeReaderService>();  //Zebra DotNet SDK pro skenování
             beeping = DependencyService.Get<IBeeping>();
@@ -128,7 +128,7 @@ namespace Torravio.Skladnik.Views
                     if (model.Item.WMS == null) model.ShowDialog("Opravdu vytisknout štítky?");//Vypsat dotaz opravdu vytisknout
                     else if (model.Item.Predpohyby.Any(x => !x.MnozstviHotovoVse)) 
                         model.ShowDialog("Opravdu vytisknout štítky?");//Vypsat dotaz opravdu vytisknout 
-                    else await AppShell.GoToAsync($"{nameof(BaleniObjednavkyPAge)}?{nameof(ObjednavkaExpediceDetailModel.ItemId)}={model.Item.Oid}"); 
+                    else await AppShell.GoToAsync($"{nameof(BaleniObjednavkyPAge)}?{nameof(ZabaleniObjednavkyViewModel.ItemId)}={model.Item.Oid}"); 
                 }
                 else  model.ShowDialog("Opravdu dokončit expedici?");//Vypsat dotaz opravdu dokončit
             }
