@@ -45,6 +45,7 @@ namespace Alvilia.Sklad.Core
             if (!nastaven | force)
                 try
                 {
+                    nastaven = false;
                     labelPrinterName = printerName;
                     // A bare name is expanded to an azurewebsites.net host and lowercased. A value
                     // starting with "http" is used as given. The client is made anew for the new address.

@@ -16,7 +16,7 @@ namespace Torravio.Skladnik.Host
     sealed class MainLoop : SynchronizationContext
     {
         readonly BlockingCollection<(SendOrPostCallback, object)> queue = new();
-        public Thread Thread;
+        public Thread Owner;
         int queued, ops, pending;
         long lastBusy = Environment.TickCount64;
 
@@ -29,7 +29,7 @@ namespace Torravio.Skladnik.Host
 
         public override void Send(SendOrPostCallback d, object state)
         {
-            if (Thread.CurrentThread == Thread) { d(state); return; }
+            if (Thread.CurrentThread == Owner) { d(state); return; }
             using var done = new ManualResetEventSlim();
             Exception error = null;
             Post(_ => { try { d(state); } catch (Exception e) { error = e; } finally { done.Set(); } }, null);
@@ -46,7 +46,7 @@ namespace Torravio.Skladnik.Host
 
         public void Run()
         {
-            Thread = Thread.CurrentThread;
+            Owner = Thread.CurrentThread;
             SetSynchronizationContext(this);
             foreach (var (d, state) in queue.GetConsumingEnumerable())
             {
@@ -82,7 +82,7 @@ namespace Torravio.Skladnik.Host
             http.SetMeasurementEventCallback<long>((i, n, tags, state) => loop.Pending((int)n));
             http.Start();
         }
-        public bool IsInvokeRequired => Thread.CurrentThread != loop.Thread;
+        public bool IsInvokeRequired => Thread.CurrentThread != loop.Owner;
         public string RuntimePlatform => Device.Android;
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
         public void BeginInvokeOnMainThread(Action action) => loop.Post(_ => action(), null);

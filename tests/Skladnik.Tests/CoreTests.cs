@@ -104,6 +104,7 @@ namespace Skladnik.Tests
             Assert.False(await wms.Nastav(1, 1, "http://127.0.0.1:1", "Zebra", true));
             Assert.True(await wms.Nastav(1, 1, server.Url, "Zebra", true));
             Assert.Equal(2, wms.ZpusobyDodani.Count);
+            Assert.False(await wms.Nastav(1, 1, "http://127.0.0.1:1", "Zebra", true));
         }
     }
 }

@@ -60,6 +60,8 @@ namespace Skladnik.Tests
         {
             process.StandardInput.WriteLine("quit");
             process.WaitForExit(10000);
+            process.Dispose();
+            process = null;
         }
 
         async Task<string> ReadScreenAsync()
