@@ -11,12 +11,11 @@ namespace Skladnik.Tests
     {
         const string P1 = "8590000000114", P2 = "8590000000220";
 
-        static async Task<(WmsServerFixture, HostSession)> OpenAsync(string printer = "Zebra")
+        static async Task<HostSession> OpenAsync(WmsServerFixture server, string printer = "Zebra")
         {
-            var server = await WmsServerFixture.StartAsync();
             var host = new HostSession().Settings(server.Url, printer);
             Assert.Contains("[ItemsPage]", await host.StartAsync());
-            return (server, host);
+            return host;
         }
 
         [Fact]
@@ -60,9 +59,8 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Orders_list_the_open_work_orders_refresh_and_open_one()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             var list = await host.SendAsync("show");
             Assert.Contains("1. PR101", list);
             Assert.Contains("3. OB103", list);
@@ -77,9 +75,8 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Order_detail_picks_by_scan_check_button_and_swipe()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             var detail = await host.SendAsync("row 1");
             Assert.Contains("1. <f02a> P-001 | Šroubovák PH2 | 8590000000114 | SK-PH2 | 0|1|2ks | skl. 50 ks | | celkem obj. 5 ks", detail);
 
@@ -101,9 +98,8 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Product_detail_counts_within_the_required_and_saves_my_scan()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             await host.SendAsync("row 2");
             var product = await host.SendAsync("row 2");
             Assert.Contains("[DetailProduktuPage]", product);
@@ -130,9 +126,8 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Finishing_a_work_order_asks_warns_retries_and_closes_it()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             await host.SendAsync("row 1");
             var dialog = await host.SendAsync("tap Dokončit");
             Assert.Contains("Opravdu dokončit expedici?", dialog);
@@ -155,9 +150,8 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Packing_a_dispatch_sends_its_parcels_and_prints_the_labels()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             await host.SendAsync("row 2");
             Assert.Contains("Opravdu vytisknout štítky?", await host.SendAsync("tap Dokončit"));
             Assert.Contains("[BaleniObjednavkyPAge]", await host.SendAsync("tap ANO"));
@@ -186,9 +180,8 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Delivery_notes_print_a_label_on_the_set_printer()
         {
-            var (server, host) = await OpenAsync(printer: "");
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server, printer: "");
             var notes = await host.SendAsync("go Dodací listy");
             Assert.Contains("1. DL901 | 30.05.2025 | Sokolská 8, Havířov | PPL", notes);
             Assert.Contains("[ItemDetailPage]", await host.SendAsync("row 1"));
@@ -211,20 +204,21 @@ namespace Skladnik.Tests
         [Fact]
         public async Task Products_to_pick_sum_the_lines_of_all_orders()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             var products = await host.SendAsync("go Produkty");
             Assert.Contains("1. Šroubovák PH2 | 8590000000114 | SK-PH2 | 5 ks | skl. 50 ks | | celkem obj. 5 ks | [ ]", products);
             Assert.Contains("Pracovní rukavice", products);
+
+            server.Stav.Prikazy.RemoveAll(x => x.Oid == 102);
+            Assert.Contains("1. Šroubovák PH2 | 8590000000114 | SK-PH2 | 2 ks", await host.SendAsync("refresh"));
         }
 
         [Fact]
         public async Task Logout_opens_login_and_login_goes_to_orders()
         {
-            var (server, host) = await OpenAsync();
-            await using var _ = server;
-            using var __ = host;
+            await using var server = await WmsServerFixture.StartAsync();
+            using var host = await OpenAsync(server);
             Assert.Contains("[LoginPage]", await host.SendAsync("tap Odhlásit"));
             Assert.Contains("[ItemsPage]", await host.SendAsync("tap Login"));
         }
