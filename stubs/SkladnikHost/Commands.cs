@@ -99,15 +99,13 @@ namespace Torravio.Skladnik.Host
             }
             var tap = shown.OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Select(g => (v, g))).FirstOrDefault();
             if (tap.g != null) tap.g.SendTapped(tap.v);
-            else if (list is DXCollectionView d) d.SelectedItem = item;
-            else if (list is SelectableItemsView s) s.SelectedItem = item;
-            else if (list is ListView lv) lv.NotifyRowTapped(Screen.Rows(lv).FindIndex(r => r.View == view), view as Cell);
+            else ((DXCollectionView)list).SelectedItem = item;
         }
 
         static void Swipe(string arg)
         {
             var (list, item, _) = FindRow(arg, out var caption);
-            var swipe = (list as DXCollectionView)?.EndSwipeItems.FirstOrDefault(s => s.Caption == caption)
+            var swipe = ((DXCollectionView)list).EndSwipeItems.FirstOrDefault(s => s.Caption == caption)
                 ?? throw new CommandException($"no swipe item '{caption}'");
             swipe.RaiseTap(item);
         }

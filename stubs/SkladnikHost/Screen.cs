@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using DevExpress.XamarinForms.CollectionView;
 using DevExpress.XamarinForms.Editors;
@@ -42,10 +41,8 @@ namespace Torravio.Skladnik.Host
                 SimpleButton b => $"({Clean(b.Text)}{Name(b, b.Text)}{(b.IsEnabled ? "" : ", disabled")})",
                 InputView or EditBase when e is not ItemsEditBase => $"[{Label(e)}{Clean(Value(e))}]",
                 Picker or ComboBoxEdit => Choice(e),
-                CheckBox c => c.IsChecked ? "[x]" : "[ ]",
                 CheckEdit c => c.IsChecked ? "[x]" : "[ ]",
                 ActivityIndicator a => a.IsRunning ? "…" : "",
-                TextCell c => Clean($"{c.Text} {c.Detail}"),
                 _ => null
             };
             if (text != null)
@@ -69,7 +66,7 @@ namespace Torravio.Skladnik.Host
             else if (IsList(e))
             {
                 var rows = Rows(e);
-                var selected = Selected(e);
+                var selected = ((DXCollectionView)e).SelectedItem;
                 if (rows.Count == 0) lines?.Add(indent + "(no rows)");
                 for (int i = 0; i < rows.Count; i++)
                 {
@@ -110,7 +107,6 @@ namespace Torravio.Skladnik.Host
             var names = new List<string>();
             if (e is EditBase eb) names.AddRange(new[] { eb.LabelText, eb.Prefix });
             if (e is Entry en) names.Add(en.Placeholder);
-            if (e is Editor ed) names.Add(ed.Placeholder);
             if (e is Picker pk) names.Add(pk.Title);
             if (e.Parent is Layout<View> layout)
             {
@@ -154,47 +150,11 @@ namespace Torravio.Skladnik.Host
             return item?.ToString() ?? "";
         }
 
-        public static bool IsList(Element e) => e is DXCollectionView or ItemsView or ListView;
+        public static bool IsList(Element e) => e is DXCollectionView;
 
-        static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> realized = new();
-
-        // A list's rows, each its item and the view (or cell) that shows it.
-        public static List<(object Item, Element View)> Rows(Element list)
-        {
-            switch (list)
-            {
-                case DXCollectionView d:
-                    return d.Children.Select(c => (c.BindingContext, (Element)c)).ToList();
-                case ListView lv:
-                    return ((ITemplatedItemsView<Cell>)lv).TemplatedItems.Cast<Cell>()
-                        .Select(c => (c.BindingContext, c is ViewCell vc ? (Element)vc.View : c)).ToList();
-                case ItemsView iv:
-                    // CollectionView's renderer realizes rows; here each item's view is made once and kept.
-                    var cache = realized.GetOrCreateValue(iv);
-                    var rows = new List<(object, Element)>();
-                    foreach (var item in iv.ItemsSource ?? Array.Empty<object>())
-                    {
-                        if (!cache.TryGetValue(item, out var view))
-                        {
-                            var t = iv.ItemTemplate is DataTemplateSelector s ? s.SelectTemplate(item, iv) : iv.ItemTemplate;
-                            cache[item] = view = t?.CreateContent() as View ?? new Label { Text = $"{item}" };
-                            view.BindingContext = item;
-                            view.Parent = iv;
-                        }
-                        rows.Add((item, view));
-                    }
-                    return rows;
-            }
-            return new List<(object, Element)>();
-        }
-
-        static object Selected(Element list) => list switch
-        {
-            DXCollectionView d => d.SelectedItem,
-            SelectableItemsView s => s.SelectedItem,
-            ListView l => l.SelectedItem,
-            _ => null
-        };
+        // A list's rows, each its item and the view that shows it.
+        public static List<(object Item, Element View)> Rows(Element list) =>
+            ((DXCollectionView)list).Children.Select(c => (c.BindingContext, (Element)c)).ToList();
 
         public static IEnumerable<Element> Flyout() =>
             ((IShellController)Shell.Current).GenerateFlyoutGrouping().SelectMany(g => g);
