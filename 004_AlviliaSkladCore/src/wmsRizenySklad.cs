@@ -86,8 +86,8 @@ namespace Alvilia.Sklad.Core
 
         public Task<VyslednekVybaveniObjednavky> TiskStitku(int dodakOid)
         {
-            // The printer name is put into the query as given, without URL encoding.
-            return Http.GetFromJsonAsync<VyslednekVybaveniObjednavky>($"wms/tiskStitku?dokladOid={dodakOid}&printerName={labelPrinterName}");
+            // The printer name is URL-encoded, so spaces, '&' and '#' reach the server as typed.
+            return Http.GetFromJsonAsync<VyslednekVybaveniObjednavky>($"wms/tiskStitku?dokladOid={dodakOid}&printerName={Uri.EscapeDataString(labelPrinterName ?? "")}");
         }
 
         Task<wmsUzivatel> DejUzivatele(int oid)
@@ -413,7 +413,7 @@ namespace Alvilia.Sklad.Core
 
         public async Task<vyhledanyProdukt> ScanAsync(string barcode)
         {
-            var path = "wms/scan?barcode=" + barcode;
+            var path = "wms/scan?barcode=" + Uri.EscapeDataString(barcode);
             var response = await Http.GetFromJsonAsync<vyhledanyProdukt>(path);
             return response;
         }
@@ -490,12 +490,12 @@ namespace Alvilia.Sklad.Core
             if (scan.Prikaz?.Predpohyby?.Any() == true)
             {
                 var celkemPozadovano = scan.Prikaz.Predpohyby.Where(x => x.ProduktOid == scan.ProduktOid).Sum(x => x.MnozstviPozadovano);
-                // Reads scans through the per-product index (Scanner2), so the quantity on this
-                // scan object still counts in the total until the server confirms a change.
-                var celkemNaskenovano = Scanner2.TryGetValue(scan.ProduktOid, out Dictionary<int, wmsScanProduktu> dict) ? dict.Values.Where(x => x.Kontrola == scan.Kontrola && x.Prikaz.Oid == scan.Prikaz.Oid).Sum(x => x.Mnozstvi) : 0;
+                // Reads the other scans through the per-product index (Scanner2); this scan's own
+                // quantity is left out, because mnozstvi is its new total.
+                var celkemNaskenovano = Scanner2.TryGetValue(scan.ProduktOid, out Dictionary<int, wmsScanProduktu> dict) ? dict.Values.Where(x => x != scan && x.Kontrola == scan.Kontrola && x.PrikazOid == scan.PrikazOid).Sum(x => x.Mnozstvi) : 0;
                 // Clamps the request to what is still unscanned against the product's remaining
-                // stock, counting only scans of this order with the same Kontrola flag. Example:
-                // remaining 10, already scanned 7, request 5 gives 3.
+                // stock, counting only other scans of this order with the same Kontrola flag.
+                // Example: remaining 10, others scanned 7, request 5 gives 3.
                 mnozstvi = Math.Min(mnozstvi, scan.Produkt.ZustatekMnozstvi - celkemNaskenovano);
                 // The result is also capped at the total quantity the order's planned movements
                 // require for this product, and floored at 0. A request over the remaining stock

@@ -19,7 +19,12 @@ namespace Skladnik.Tests
             Assert.Equal(3, line.MnozstviHotovoCelkem);
             Assert.True(line.MnozstviHotovoVse);
 
-            wms.Katalog[1].ZustatekMnozstvi = 2; // 2 in stock, 3 already scanned in the order
+            wms.PridejScanDoKolekci(new wmsScanProduktu { Oid = 7002, ProduktOid = 1, UzivatelOid = 1, Mnozstvi = 4 }); // of no order
+            wms.Katalog[1].ZustatekMnozstvi = 3; // 3 in stock, 1 of them scanned by storekeeper 2
+            Assert.True(await wms.ZapisScan(line, 2)); // my own 2 are not taken from the stock twice
+            Assert.Equal(2, line.MnozstviHotovoSkladnik);
+
+            wms.Katalog[1].ZustatekMnozstvi = 1; // the other's 1 leaves nothing for me
             Assert.True(await wms.ZapisScan(line, 2));
             Assert.Equal(0, line.MnozstviHotovoSkladnik);
             Assert.DoesNotContain(wms.Scanner[101].Values, x => x.UzivatelOid == 1);

@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Torravio.Skladnik.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Skladnik.Tests
@@ -117,10 +120,26 @@ namespace Skladnik.Tests
             Assert.Contains("BEEP x1\n", product);
             Assert.Contains("BEEP x1 warning", await host.SendAsync("scan " + P2));
 
+            var order = server.Stav.Otevreny(102);
+            server.Stav.Prikazy.Remove(order);
+            Assert.Contains("[DetailProduktuPage]", await host.SendAsync("tap Uložit")); // refused: the page stays
+            server.Stav.Prikazy.Add(order);
+
             var detail = await host.SendAsync("tap Uložit");
             Assert.Contains("[ItemDetailPage]", detail);
             Assert.Contains("1|1|3ks", detail);
             Assert.Contains(server.Stav.Scanner, x => x.UzivatelOid == 1 && x.PrikazOid == 102 && x.Mnozstvi == 1);
+
+            // Uložit turns disabled while a save runs (IsBusy), so a second tap can't write twice.
+            var app = typeof(BaseViewModel).Assembly;
+            var data = app.GetType("Torravio.Skladnik.Services.AppData").GetProperty("Instance").GetValue(null);
+            data.GetType().GetField("PohybProduktu").SetValue(data, (await server.ClientAsync()).Predpohyby[102][1004]);
+            var vm = (BaseViewModel)Activator.CreateInstance(app.GetType("Torravio.Skladnik.ViewModels.DetailProduktuViewModel"), true);
+            var save = (Command)vm.GetType().GetProperty("SaveCommand").GetValue(vm);
+            bool changed = false;
+            save.CanExecuteChanged += (s, e) => changed = true;
+            vm.IsBusy = true;
+            Assert.True(changed && !save.CanExecute(null));
         }
 
         [Fact]

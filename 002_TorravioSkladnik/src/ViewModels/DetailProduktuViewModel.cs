@@ -22,7 +22,7 @@ namespace Torravio.Skladnik.ViewModels
         }
 
         /// <summary>
-        /// All three commands use CanExecute (!IsBusy), so they are refreshed whenever IsBusy
+        /// All four commands use CanExecute (!IsBusy), so they are refreshed whenever IsBusy
         /// changes.
         /// </summary>
         protected override void RaiseCanExecuteChanged()
@@ -31,6 +31,7 @@ namespace Torravio.Skladnik.ViewModels
             SubCommand.ChangeCanExecute();
             AddCommand.ChangeCanExecute();
             TextChangedCommand.ChangeCanExecute();
+            SaveCommand.ChangeCanExecute();
         }
 
         wmsPredPohybProduktu _pohybProduktu;
@@ -112,10 +113,10 @@ namespace Torravio.Skladnik.ViewModels
 		{
 			await SafeRun(async () =>
 			  {
-				  // The write result is discarded. If ZapisScan throws, SafeRun swallows the error
-				  // and the page stays open.
-				  _ = await PohybProduktu.WMS.ZapisScan(PohybProduktu, Count);
-				  await AppShell.Current.Navigation.PopAsync(false);
+				  // A refused write keeps the page open. If ZapisScan throws, SafeRun swallows the
+				  // error and the page stays open too.
+				  if (await PohybProduktu.WMS.ZapisScan(PohybProduktu, Count))
+					  await AppShell.Current.Navigation.PopAsync(false);
 			  });
 		}
 		#endregion

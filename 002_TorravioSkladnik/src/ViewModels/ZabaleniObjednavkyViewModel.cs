@@ -85,12 +85,12 @@ namespace Torravio.Skladnik.ViewModels
                 }
                 else
                 {
-                    // Growing needs Item to be loaded. New parcels take numbers 1, 2, 3 and so on
-                    // in order. With no delivery method they get ESHOP, unit 0 and weight 0.
+                    // Before Item is loaded new parcels have no WMS. They take numbers 1, 2, 3 and
+                    // so on in order. With no delivery method they get ESHOP, unit 0 and weight 0.
                     while (Zabaleni.Count < value)
                         Zabaleni.Add(new wmsZabaleniObjednavky()
                         {
-                            WMS = Item.WMS,
+                            WMS = Item?.WMS,
                             Poradi = Zabaleni.Count() + 1,
                             Prepravce = ZpusobDopravy?.Prepravce ?? TypPrepravceEnum.ESHOP,
                             JednotkaOid = ZpusobDopravy?.JednotkaOid ?? 0,

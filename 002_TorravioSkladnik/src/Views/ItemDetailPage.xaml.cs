@@ -16,6 +16,7 @@ namespace Torravio.Skladnik.Views
         private IBeeping beeping;
         private wmsRizenySklad wms;
         private bool scanning;
+        private bool shown;
 
         public ItemDetailPage()
         {
@@ -31,6 +32,7 @@ namespace Torravio.Skladnik.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            shown = true;
 
             if (BindingContext is ItemDetailViewModel viewModel)
             {
@@ -41,9 +43,11 @@ namespace Torravio.Skladnik.Views
             }
 
             // The scanner service may be missing, so the handler is attached only when one exists.
-            // It is attached after LoadItemId finishes, so scans during loading are not received.
-            if (zebra != null)
+            // It is attached after LoadItemId finishes, so scans during loading are not received,
+            // and only while the page is still shown, once however often it appeared meanwhile.
+            if (zebra != null && shown)
             {
+                zebra.BarcodeRead -= Zebra_BarcodeRead;
                 zebra.BarcodeRead += Zebra_BarcodeRead;
             }
 
@@ -53,6 +57,7 @@ namespace Torravio.Skladnik.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            shown = false;
             // Detaching here keeps a hidden page from handling scans meant for another page.
             if (zebra != null) zebra.BarcodeRead -= Zebra_BarcodeRead;
         }
@@ -175,7 +180,7 @@ namespace Torravio.Skladnik.Views
 
         private async void SwipeItem_Invoked(object sender, SwipeItemTapEventArgs e)
         {
-            if (sender is DevExpress.XamarinForms.CollectionView.SwipeItem sq && e.Item is wmsPredPohybProduktu pp)
+            if (sender is DevExpress.XamarinForms.CollectionView.SwipeItem sq && e.Item is wmsPredPohybProduktu pp && pp.WMS is not null)
             {
                 if (sq.Caption == "+") await pp.WMS.ZapisScanDelta(pp,1);
                 if (sq.Caption == "-") await pp.WMS.ZapisScanDelta(pp,-1);
