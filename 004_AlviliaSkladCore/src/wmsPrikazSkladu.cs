@@ -89,7 +89,7 @@ namespace Alvilia.Sklad.Core
             get
             {
                 Dictionary<int, wmsScanProduktu> dict = null;
-                if (WMS == null || !(PrikazOid > 0 ? WMS.Scanner.TryGetValue(PrikazOid, out dict) : WMS.Scanner2.TryGetValue(ProduktOid, out dict)))
+                if (WMS == null || !(PrikazOid > 0 ? WMS.Scanner.TryGetValue(PrikazOid, out dict) : WMS.ScannerPodleProduktu.TryGetValue(ProduktOid, out dict)))
                     return 0;
                 return dict.Values.Where(x => x.ProduktOid == ProduktOid).Sum(x => x.Mnozstvi);
             }
@@ -105,7 +105,7 @@ namespace Alvilia.Sklad.Core
         /// </summary>
         [JsonIgnore]
         public double MnozstviPozadovanoCelkem =>
-            WMS != null && WMS.Predpohyby2.TryGetValue(ProduktOid, out var dict) ? dict.Values.Sum(x => x.MnozstviPozadovano) : 0;
+            WMS != null && WMS.PredpohybyPodleProduktu.TryGetValue(ProduktOid, out var dict) ? dict.Values.Sum(x => x.MnozstviPozadovano) : 0;
 
         public void AfterProduktScanned()
         {

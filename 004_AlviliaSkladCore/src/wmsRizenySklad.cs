@@ -22,14 +22,14 @@ namespace Alvilia.Sklad.Core
         public Dictionary<int, wmsJednotka> Jednotky { get; set; } = new Dictionary<int, wmsJednotka>();
 
         public Dictionary<int, Dictionary<int, wmsScanProduktu>> Scanner { get; set; } = new Dictionary<int, Dictionary<int, wmsScanProduktu>>();
-        public Dictionary<int, Dictionary<int, wmsScanProduktu>> Scanner2 { get; set; } = new Dictionary<int, Dictionary<int, wmsScanProduktu>>();
+        public Dictionary<int, Dictionary<int, wmsScanProduktu>> ScannerPodleProduktu { get; set; } = new Dictionary<int, Dictionary<int, wmsScanProduktu>>();
         public Dictionary<int, Dictionary<int, wmsPredPohybProduktu>> Predpohyby { get; set; } = new Dictionary<int, Dictionary<int, wmsPredPohybProduktu>>();
-        public Dictionary<int, Dictionary<int, wmsPredPohybProduktu>> Predpohyby2 { get; set; } = new Dictionary<int, Dictionary<int, wmsPredPohybProduktu>>();
+        public Dictionary<int, Dictionary<int, wmsPredPohybProduktu>> PredpohybyPodleProduktu { get; set; } = new Dictionary<int, Dictionary<int, wmsPredPohybProduktu>>();
         public Dictionary<int, wmsLokace> Lokace { get; set; } = new Dictionary<int, wmsLokace>();
 
         public Dictionary<int, wmsPrikazSkladu> Prikazy = new Dictionary<int, wmsPrikazSkladu>();
 
-        string baseadress = "https://wms-test.example";
+        string baseAddress = "https://wms-test.example";
         string labelPrinterName;
         HttpClient http;
         Random random = new Random(10000);
@@ -40,7 +40,7 @@ namespace Alvilia.Sklad.Core
         /// </summary>
         public async Task<bool> Nastav(int skladOid, int uzivatelOid, string baseurl, string printerName, bool force = false)
         {
-            if (string.IsNullOrWhiteSpace(baseadress)) return false;
+            if (string.IsNullOrWhiteSpace(baseAddress)) return false;
 
             if (!nastaven | force)
                 try
@@ -49,7 +49,7 @@ namespace Alvilia.Sklad.Core
                     labelPrinterName = printerName;
                     // A bare name is expanded to an azurewebsites.net host and lowercased. A value
                     // starting with "http" is used as given. The client is made anew for the new address.
-                    baseadress = baseurl.StartsWith("http") ? baseurl : ("https://" + baseurl + ".azurewebsites.net").ToLower();
+                    baseAddress = baseurl.StartsWith("http") ? baseurl : ("https://" + baseurl + ".azurewebsites.net").ToLower();
                     http = null;
                     var httpresult = await Http.GetAsync("");
                     if (httpresult.StatusCode == System.Net.HttpStatusCode.OK)
@@ -194,9 +194,9 @@ namespace Alvilia.Sklad.Core
             // The indexes are cleared so that entries from the previous load do not remain beside
             // the new ones.
             Scanner?.Clear();
-            Scanner2?.Clear();
+            ScannerPodleProduktu?.Clear();
             Predpohyby.Clear();
-            Predpohyby2.Clear();
+            PredpohybyPodleProduktu.Clear();
 
             PridejPredpohybDoKolekci(vse.Predpohyby);
             PridejScanDoKolekci(vse.Scanner);
@@ -278,23 +278,23 @@ namespace Alvilia.Sklad.Core
         }
 
         /// <summary>
-        /// Created lazily from baseadress; Nastav drops it, so the next call uses the new address.
+        /// Created lazily from baseAddress; Nastav drops it, so the next call uses the new address.
         /// </summary>
         HttpClient Http
         {
             get
             {
                 if (http == null)
-                    http = new HttpClient { BaseAddress = new Uri(baseadress) };
+                    http = new HttpClient { BaseAddress = new Uri(baseAddress) };
                 return http;
             }
         }
 
         /// <summary>
         /// Keeps two indexes of the same scan objects: Scanner by order Oid then scan Oid, and
-        /// Scanner2 by product Oid then scan Oid. The order index is filled only when the order is
-        /// loaded in Prikazy and the scan's Prikaz has a positive Oid. The product index is always
-        /// filled, including scans without an order.
+        /// ScannerPodleProduktu by product Oid then scan Oid. The order index is filled only when
+        /// the order is loaded in Prikazy and the scan's Prikaz has a positive Oid. The product
+        /// index is always filled, including scans without an order.
         /// </summary>
         public void PridejScanDoKolekci(params wmsScanProduktu[] scany)
         {
@@ -318,7 +318,7 @@ namespace Alvilia.Sklad.Core
                             Scanner.Add(x.Prikaz.Oid, new Dictionary<int, wmsScanProduktu> { { x.Oid, x } });
                 }
 
-                if (Scanner2.TryGetValue(x.ProduktOid, out Dictionary<int, wmsScanProduktu> _dict2))
+                if (ScannerPodleProduktu.TryGetValue(x.ProduktOid, out Dictionary<int, wmsScanProduktu> _dict2))
                 {
                     if (_dict2.ContainsKey(x.Oid))
                         _dict2[x.Oid] = x;
@@ -326,7 +326,7 @@ namespace Alvilia.Sklad.Core
                         _dict2.Add(x.Oid, x);
                 }
                 else
-                    Scanner2.Add(x.ProduktOid, new Dictionary<int, wmsScanProduktu> { { x.Oid, x } });
+                    ScannerPodleProduktu.Add(x.ProduktOid, new Dictionary<int, wmsScanProduktu> { { x.Oid, x } });
             }
         }
 
@@ -353,7 +353,7 @@ namespace Alvilia.Sklad.Core
                         else
                             Predpohyby.Add(x.PrikazOid, new Dictionary<int, wmsPredPohybProduktu> { { x.Oid, x } });
 
-                        if (Predpohyby2.TryGetValue(x.ProduktOid, out Dictionary<int, wmsPredPohybProduktu> _dict2))
+                        if (PredpohybyPodleProduktu.TryGetValue(x.ProduktOid, out Dictionary<int, wmsPredPohybProduktu> _dict2))
                         {
                             if (_dict2.ContainsKey(x.Oid))
                                 _dict2[x.Oid] = x;
@@ -362,7 +362,7 @@ namespace Alvilia.Sklad.Core
 
                         }
                         else
-                            Predpohyby2.Add(x.ProduktOid, new Dictionary<int, wmsPredPohybProduktu> { { x.Oid, x } });
+                            PredpohybyPodleProduktu.Add(x.ProduktOid, new Dictionary<int, wmsPredPohybProduktu> { { x.Oid, x } });
                     }
                 }
         }
@@ -375,7 +375,7 @@ namespace Alvilia.Sklad.Core
                 if (x.PrikazOid > 0 && Scanner.TryGetValue(x.PrikazOid, out Dictionary<int, wmsScanProduktu> _dict))
                     if (_dict.ContainsKey(x.Oid))
                         _dict.Remove(x.Oid);
-                if (x.ProduktOid > 0 && Scanner2.TryGetValue(x.ProduktOid, out Dictionary<int, wmsScanProduktu> _dict2))
+                if (x.ProduktOid > 0 && ScannerPodleProduktu.TryGetValue(x.ProduktOid, out Dictionary<int, wmsScanProduktu> _dict2))
                     if (_dict2.ContainsKey(x.Oid))
                         _dict2.Remove(x.Oid);
             }
@@ -400,7 +400,7 @@ namespace Alvilia.Sklad.Core
                 }
                 else
                 {
-                    if (Scanner2.TryGetValue(produktOid, out Dictionary<int, wmsScanProduktu> dict))
+                    if (ScannerPodleProduktu.TryGetValue(produktOid, out Dictionary<int, wmsScanProduktu> dict))
                     {
                         wmsScanProduktu scan = dict.Values.FirstOrDefault(x => x.PrikazOid == 0 && x.ProduktOid == produktOid && x.UzivatelOid == Uzivatel.Oid);
                         if (scan != null)
@@ -472,12 +472,12 @@ namespace Alvilia.Sklad.Core
         {
             if (lokaceOid == 0)
             {
-                if (Scanner2.TryGetValue(produktOid, out Dictionary<int, wmsScanProduktu> dict))
+                if (ScannerPodleProduktu.TryGetValue(produktOid, out Dictionary<int, wmsScanProduktu> dict))
                     return dict.Values.Where(x => x.Kontrola).Sum(x => x.Mnozstvi);
             }
             else
             {
-                if (Scanner2.TryGetValue(produktOid, out Dictionary<int, wmsScanProduktu> dict))
+                if (ScannerPodleProduktu.TryGetValue(produktOid, out Dictionary<int, wmsScanProduktu> dict))
                     return dict.Values.Where(x => x.Kontrola && x.ZLokaceOid == lokaceOid).Sum(x => x.Mnozstvi);
             }
             return 0;
@@ -490,9 +490,9 @@ namespace Alvilia.Sklad.Core
             if (scan.Prikaz?.Predpohyby?.Any() == true)
             {
                 var celkemPozadovano = scan.Prikaz.Predpohyby.Where(x => x.ProduktOid == scan.ProduktOid).Sum(x => x.MnozstviPozadovano);
-                // Reads the other scans through the per-product index (Scanner2); this scan's own
-                // quantity is left out, because mnozstvi is its new total.
-                var celkemNaskenovano = Scanner2.TryGetValue(scan.ProduktOid, out Dictionary<int, wmsScanProduktu> dict) ? dict.Values.Where(x => x != scan && x.Kontrola == scan.Kontrola && x.PrikazOid == scan.PrikazOid).Sum(x => x.Mnozstvi) : 0;
+                // Reads the other scans through the per-product index (ScannerPodleProduktu); this
+                // scan's own quantity is left out, because mnozstvi is its new total.
+                var celkemNaskenovano = ScannerPodleProduktu.TryGetValue(scan.ProduktOid, out Dictionary<int, wmsScanProduktu> dict) ? dict.Values.Where(x => x != scan && x.Kontrola == scan.Kontrola && x.PrikazOid == scan.PrikazOid).Sum(x => x.Mnozstvi) : 0;
                 // Clamps the request to what is still unscanned against the product's remaining
                 // stock, counting only other scans of this order with the same Kontrola flag.
                 // Example: remaining 10, others scanned 7, request 5 gives 3.

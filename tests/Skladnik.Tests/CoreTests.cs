@@ -60,13 +60,13 @@ namespace Skladnik.Tests
             wms.PridejScanDoKolekci(inOrder, noOrder);
             Assert.Same(inOrder, wms.Scanner[103][7001]);
             Assert.False(wms.Scanner.ContainsKey(0));
-            Assert.Equal(new[] { 7001, 7002 }, wms.Scanner2[4].Keys.OrderBy(x => x));
+            Assert.Equal(new[] { 7001, 7002 }, wms.ScannerPodleProduktu[4].Keys.OrderBy(x => x));
             Assert.Same(noOrder, wms.DejScanProdukt(4, 0));
             Assert.Same(inOrder, wms.DejScanProdukt(4, 103));
 
             wms.OdeberScanZKolekci(inOrder);
             Assert.Empty(wms.Scanner[103]);
-            Assert.Equal(new[] { 7002 }, wms.Scanner2[4].Keys);
+            Assert.Equal(new[] { 7002 }, wms.ScannerPodleProduktu[4].Keys);
         }
 
         [Fact]
