@@ -2,6 +2,6 @@ namespace Torravio.Skladnik
 {
     public interface IBeeping
     {
-        void Beep(int number = 1, bool type = false);
+        void Beep(int number = 1, bool warning = false);
     }
 }

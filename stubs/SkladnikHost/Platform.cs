@@ -154,6 +154,6 @@ namespace Torravio.Skladnik.Host
 
     sealed class Beeper : IBeeping
     {
-        public void Beep(int number = 1, bool type = false) => Program.Out($"BEEP x{number}{(type ? " warning" : "")}");
+        public void Beep(int number = 1, bool warning = false) => Program.Out($"BEEP x{number}{(warning ? " warning" : "")}");
     }
 }

@@ -58,7 +58,7 @@ namespace Skladnik.Tests
             vm.ZpusobDopravy = wms.ZpusobyDodani[1]; // and no parcel
             vm.ShowDialog("Opravdu dokončit objednávku?");
 
-            vm.DialogOKTabbed.Execute(null);
+            vm.DialogOKTapped.Execute(null);
             for (int i = 0; i < 100 && (vm.IsDialogBusy || vm.DialogMessage.StartsWith("Opravdu")); i++)
                 await Task.Delay(50);
 

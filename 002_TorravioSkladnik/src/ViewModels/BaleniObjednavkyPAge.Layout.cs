@@ -365,7 +365,7 @@ namespace Torravio.Skladnik.ViewModels {
             };
             Grid.SetColumn(yesButton, 0);
             yesButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsDialogBusy", converter: negation));
-            yesButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogOKTabbed"));
+            yesButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogOKTapped"));
             dialogButtons.Children.Add(yesButton);
 
             var noButton = new SimpleButton {
@@ -379,7 +379,7 @@ namespace Torravio.Skladnik.ViewModels {
             };
             Grid.SetColumn(noButton, 1);
             noButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsDialogBusy", converter: negation));
-            noButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogCancelTabbed"));
+            noButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogCancelTapped"));
             dialogButtons.Children.Add(noButton);
 
             dialogLayout.Children.Add(dialogButtons);

@@ -121,8 +121,8 @@ namespace Torravio.Skladnik.ViewModels
             IsDialogVisible = false;
             DialogMessage = null;
         }
-        public Command DialogOKTabbed { get; }
-        public Command DialogCancelTabbed { get; }
+        public Command DialogOKTapped { get; }
+        public Command DialogCancelTapped { get; }
 
         /// <summary>
         /// An empty or whitespace result means success and closes the dialog. Any other text keeps
@@ -184,9 +184,9 @@ namespace Torravio.Skladnik.ViewModels
 
         public BaseViewModel()
         {
-            DialogOKTabbed = new Command(async () => await OnDialogConfirmedInternal());
+            DialogOKTapped = new Command(async () => await OnDialogConfirmedInternal());
             // Only hides the dialog. Unlike HideDialog, it keeps DialogMessage.
-            DialogCancelTabbed = new Command(() => IsDialogVisible = false);
+            DialogCancelTapped = new Command(() => IsDialogVisible = false);
         }
         /// <summary>
         /// Overrides return null or whitespace for success, or error text to keep the dialog open

@@ -177,12 +177,12 @@ namespace Torravio.Skladnik.ViewModels
 				}
 				else
 				{
-					beeping.Beep(type: true);
+					beeping.Beep(warning: true);
 				}
 			}
 			catch (Exception)
 			{
-				beeping.Beep(type: true);
+				beeping.Beep(warning: true);
 			}
 		}
 	}

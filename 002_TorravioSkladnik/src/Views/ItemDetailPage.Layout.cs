@@ -145,7 +145,7 @@ namespace Torravio.Skladnik.Views
             };
             Grid.SetColumn(okButton, 0);
             okButton.SetBinding(IsVisibleProperty, new Binding("IsDialogBusy", converter: negation));
-            okButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogOKTabbed"));
+            okButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogOKTapped"));
             buttonGrid.Children.Add(okButton);
 
             var cancelButton = new SimpleButton
@@ -160,7 +160,7 @@ namespace Torravio.Skladnik.Views
             };
             Grid.SetColumn(cancelButton, 1);
             cancelButton.SetBinding(IsVisibleProperty, new Binding("IsDialogBusy", converter: negation));
-            cancelButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogCancelTabbed"));
+            cancelButton.SetBinding(SimpleButton.CommandProperty, new Binding("DialogCancelTapped"));
             buttonGrid.Children.Add(cancelButton);
 
             dialogLayout.Children.Add(buttonGrid);
