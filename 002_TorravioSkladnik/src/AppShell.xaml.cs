@@ -1,7 +1,13 @@
+using System;
+using System.Threading.Tasks;
+using Torravio.Skladnik.ViewModels;
+using Torravio.Skladnik.Views;
+using Xamarin.Forms;
+
 namespace Torravio.Skladnik {
     
     
-    public partial class AppShell : global::Xamarin.Forms.Shell {
+    public partial class AppShell : Shell {
         
         /// <summary>
         /// Shared by every caller of GoToAsync; true while a navigation is awaited, so overlapping
@@ -12,39 +18,39 @@ namespace Torravio.Skladnik {
         /// <summary>
         /// Read on every access; throws if the key is absent or holds another type.
         /// </summary>
-        public static global::Xamarin.Forms.Color PrimaryColor {
+        public static Color PrimaryColor {
             get {
-                return ((global::Xamarin.Forms.Color)(global::Xamarin.Forms.Application.Current.Resources["NavigationPrimary"]));
+                return (Color)Application.Current.Resources["NavigationPrimary"];
             }
         }
         
-        public static global::Xamarin.Forms.Color RedColor {
+        public static Color RedColor {
             get {
-                return ((global::Xamarin.Forms.Color)(global::Xamarin.Forms.Application.Current.Resources["Red"]));
+                return (Color)Application.Current.Resources["Red"];
             }
         }
         
-        public static global::Xamarin.Forms.Color GreenColor {
+        public static Color GreenColor {
             get {
-                return ((global::Xamarin.Forms.Color)(global::Xamarin.Forms.Application.Current.Resources["Green"]));
+                return (Color)Application.Current.Resources["Green"];
             }
         }
         
-        public static global::Xamarin.Forms.Color OrangeColor {
+        public static Color OrangeColor {
             get {
-                return ((global::Xamarin.Forms.Color)(global::Xamarin.Forms.Application.Current.Resources["Orange"]));
+                return (Color)Application.Current.Resources["Orange"];
             }
         }
         
-        public static global::Xamarin.Forms.Color BlueColor {
+        public static Color BlueColor {
             get {
-                return ((global::Xamarin.Forms.Color)(global::Xamarin.Forms.Application.Current.Resources["Blue"]));
+                return (Color)Application.Current.Resources["Blue"];
             }
         }
         
         public static bool ShowCameraButton {
             get {
-                return ((bool)(global::Xamarin.Forms.Application.Current.Resources["ShowCameraButton"]));
+                return (bool)Application.Current.Resources["ShowCameraButton"];
             }
         }
         
@@ -53,16 +59,16 @@ namespace Torravio.Skladnik {
         /// are swallowed, so callers cannot tell a dropped or failed navigation from a successful
         /// one.
         /// </summary>
-        public static async global::System.Threading.Tasks.Task GoToAsync(string route) {
+        public static async Task GoToAsync(string route) {
             if (navigating) {
                 return;
             }
-            try  {
+            try {
                 navigating = true;
-                await global::Xamarin.Forms.Shell.Current.GoToAsync(((global::Xamarin.Forms.ShellNavigationState)(route)), true);
+                await Shell.Current.GoToAsync(route, true);
                 navigating = false;
             }
-            catch (global::System.Exception)  {
+            catch (Exception) {
                 // Clearing the flag here keeps one failed navigation from blocking all later ones.
                 navigating = false;
             }
@@ -70,13 +76,13 @@ namespace Torravio.Skladnik {
         
         public AppShell() {
             this.InitializeComponent();
-            global::Xamarin.Forms.Routing.RegisterRoute("ItemDetailPage", typeof(Torravio.Skladnik.Views.ItemDetailPage));
-            global::Xamarin.Forms.Routing.RegisterRoute("BaleniObjednavkyPAge", typeof(Torravio.Skladnik.ViewModels.BaleniObjednavkyPAge));
-            global::Xamarin.Forms.Routing.RegisterRoute("LoadingPage", typeof(Torravio.Skladnik.Views.LoadingPage));
-            global::Xamarin.Forms.Routing.RegisterRoute("DetailProduktuPage", typeof(Torravio.Skladnik.Views.DetailProduktuPage));
+            Routing.RegisterRoute("ItemDetailPage", typeof(ItemDetailPage));
+            Routing.RegisterRoute("BaleniObjednavkyPAge", typeof(BaleniObjednavkyPAge));
+            Routing.RegisterRoute("LoadingPage", typeof(LoadingPage));
+            Routing.RegisterRoute("DetailProduktuPage", typeof(DetailProduktuPage));
         }
         
-        private async void OnMenuItemClicked(object sender, global::System.EventArgs e) {
+        private async void OnMenuItemClicked(object sender, EventArgs e) {
             await GoToAsync("//LoginPage");
         }
     }
