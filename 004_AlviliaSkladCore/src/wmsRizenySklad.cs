@@ -81,7 +81,7 @@ namespace Alvilia.Sklad.Core
         public async Task<wmsVysledekOperace> DokonciPraciVeSklade(wmsPrikazSkladu item)
         {
             var response = await Http.PostAsJsonAsync($"wms/pracevesklade", item);
-            return System.Text.Json.JsonSerializer.Deserialize<wmsVysledekOperace>(await response.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+            return JsonSerializer.Deserialize<wmsVysledekOperace>(await response.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
         }
 
         public Task<VyslednekVybaveniObjednavky> TiskStitku(int dodakOid)
@@ -103,7 +103,7 @@ namespace Alvilia.Sklad.Core
             vybaveniObjednavky.skladnikOid = Uzivatel.Oid;
             vybaveniObjednavky.skladOid = Sklad.Oid;
             var response = await Http.PostAsJsonAsync($"wms/objednavky", vybaveniObjednavky);
-            return System.Text.Json.JsonSerializer.Deserialize<VyslednekVybaveniObjednavky>(await response.Content.ReadAsStringAsync());
+            return JsonSerializer.Deserialize<VyslednekVybaveniObjednavky>(await response.Content.ReadAsStringAsync());
         }
 
         Task<wmsSklad> DejSklad(int oid)
@@ -503,7 +503,7 @@ namespace Alvilia.Sklad.Core
                 scan.Mnozstvi = Math.Max(0, Math.Min(mnozstvi, celkemPozadovano));
 
                 var response = await Http.PostAsJsonAsync($"wms/scanner", scan);
-                var result = System.Text.Json.JsonSerializer.Deserialize<wmsVysledekOperace>(await response.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                var result = JsonSerializer.Deserialize<wmsVysledekOperace>(await response.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                 // A new scan starts with Oid 0 and takes the identifier the server assigns, so a
                 // later call for the same product and order updates it instead of adding a second
                 // one.

@@ -40,7 +40,7 @@ namespace Torravio.Skladnik.ViewModels
             {
                 // A tap on a row whose SwipeView is open only closes it and does not open the
                 // editor. The SwipeView is expected two levels above the tapped Grid.
-                SwipeView swV = (grid).Parent?.Parent as SwipeView;
+                SwipeView swV = grid.Parent?.Parent as SwipeView;
 
                 if (swV != null && ((ISwipeViewController)swV).IsOpen)
                 {

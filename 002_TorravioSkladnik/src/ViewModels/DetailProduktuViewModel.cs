@@ -15,8 +15,7 @@ namespace Torravio.Skladnik.ViewModels
         /// </summary>
         public DetailProduktuViewModel()
         {
-            var pp = AppData.Instance.PohybProduktu;
-            PohybProduktu = pp;
+            PohybProduktu = AppData.Instance.PohybProduktu;
             Suffix = $"/ {PohybProduktu.MnozstviPozadovano}{PohybProduktu.Produkt.Jednotka.Kod}";
             Count = (int)PohybProduktu.MnozstviHotovoCelkem;
         }
@@ -71,8 +70,7 @@ namespace Torravio.Skladnik.ViewModels
 				   // Keeps Count from going below zero.
 				   if (Count > 0)
 				   {
-					   var newval = Count - 1;
-					   Count = newval;
+					   Count--;
 				   }
 
 				   await Task.CompletedTask;
@@ -93,8 +91,7 @@ namespace Torravio.Skladnik.ViewModels
 				   // The + button never raises Count above MnozstviPozadovano.
 				   if (PohybProduktu.MnozstviPozadovano > Count)
 				   {
-					   var newval = Count + 1;
-					   Count = newval;
+					   Count++;
 				   }
 
 				   await Task.CompletedTask;

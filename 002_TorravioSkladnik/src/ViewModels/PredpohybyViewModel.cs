@@ -15,7 +15,7 @@ namespace Torravio.Skladnik.ViewModels
 
         public override Task<IEnumerable<wmsPredPohybProduktu>> GetItems()
         {
-            var res = null as IEnumerable<wmsPredPohybProduktu>;
+            IEnumerable<wmsPredPohybProduktu> res = null;
 
             try
             {

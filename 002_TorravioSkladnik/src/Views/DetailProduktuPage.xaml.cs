@@ -24,7 +24,7 @@ namespace Torravio.Skladnik.Views
             zebra = DependencyService.Get<IBarcodeReaderService>();
             beeping = DependencyService.Get<IBeeping>();
 
-            wms = DependencyService.Get<Alvilia.Sklad.Core.wmsRizenySklad>();
+            wms = DependencyService.Get<wmsRizenySklad>();
         }
 
         protected override void OnAppearing()

@@ -98,8 +98,7 @@ namespace Torravio.Skladnik.Views
 
                             /// Srolování a fokus omyté stejné položky
                             radky.SelectedItem = pp;
-                            var vv = radky.FindItemHandle(pp);
-                            radky.ScrollTo(vv);
+                            radky.ScrollTo(radky.FindItemHandle(pp));
 
                             // Returning here skips the error beep below. Falling through means the
                             // code matched no product or none of this job's lines.
@@ -135,7 +134,7 @@ namespace Torravio.Skladnik.Views
                         model.ShowDialog("Opravdu vytisknout štítky?");//Vypsat dotaz opravdu vytisknout 
                     else await AppShell.GoToAsync($"{nameof(BaleniObjednavkyPAge)}?{nameof(ZabaleniObjednavkyViewModel.ItemId)}={model.Item.Oid}"); 
                 }
-                else  model.ShowDialog("Opravdu dokončit expedici?");//Vypsat dotaz opravdu dokončit
+                else  model.ShowDialog(ItemDetailViewModel.hlaskadokoncenipraceveskladu);//Vypsat dotaz opravdu dokončit
             }
         }
 
